@@ -100,7 +100,7 @@ public class SC_Reconnect_Devices : MonoBehaviour
     {
         for (int i = 0; i < states.Length; i++)
         {
-            if (states[i].LastTestState == (int)NovaTroubleShooter.state.WaitingForIdleDevices)
+            if (states[i].LastTestState == (int)SGDevice.Test_Stage.Idle_State)
                 return true; // easiest way to check.
         }
         return false;

@@ -141,11 +141,11 @@ public class SC_MainLogic : MonoBehaviour
     /// <returns>	The hand side. </returns>
     public static HandSide GetHandSide(SGDevice device)
     {
-        if (device.GetDeviceType() == DeviceType.ZenroZa)
+        if (device.GetDeviceType() == DeviceType.ZENROZA)
         {
             return ((ZenroZa)device).IsRight() ? HandSide.RightHand : HandSide.LeftHand;
         }
-        else if (device.GetDeviceType() == DeviceType.Nova)
+        else if (device.GetDeviceType() == DeviceType.NOVA)
         {
             return ((NovaGlove)device).IsRight() ? HandSide.RightHand : HandSide.LeftHand;
         }
@@ -175,7 +175,7 @@ public class SC_MainLogic : MonoBehaviour
                 int cur = device.GetFirmwareVersion();
                 int subCur = device.GetSubFirmwareVersion();
                 bool outdated = (latest > cur) || ((latest == cur) && (subLatest > subCur));
-                panel.ShowFirmwareWarning = outdated &&  (device.GetDeviceType() != DeviceType.ZenroZa);
+                panel.ShowFirmwareWarning = outdated &&  (device.GetDeviceType() != DeviceType.ZENROZA);
             }
             else
             {
@@ -526,7 +526,7 @@ public class SC_MainLogic : MonoBehaviour
         {
             SC_ConnTroubleshoot.GeneralTroubleCode noGloveError = SC_ConnTroubleshoot.TroubleshootGeneral();
 
-            if (noGloveError == SC_ConnTroubleshoot.GeneralTroubleCode.None)
+            if (noGloveError == SC_ConnTroubleshoot.GeneralTroubleCode.NoErrors)
             {
                 warningPopup.Showing = false; 
             }
@@ -597,13 +597,13 @@ public class SC_MainLogic : MonoBehaviour
                 {
                     DeviceType type = linked.GetDeviceType();
 
-                    if (type == DeviceType.ZenroZa)
+                    if (type == DeviceType.ZENROZA)
                     {
                         ((ZenroZa)linked).SendHaptics(new SG_BuzzCmd(Finger.Index, 80)); // pattern test                                              
                         identifyRoutine = WaitAndStopHaptics(0.3f, linked);
                         StartCoroutine(identifyRoutine);
                     }
-                    else if (type == DeviceType.Nova)
+                    else if (type == DeviceType.NOVA)
                     {
                         ((NovaGlove)linked).SendHaptics(new ThumperCmd(50)); // pattern test                                              
                         identifyRoutine = WaitAndStopHaptics(0.3f, linked);

@@ -12,7 +12,7 @@ public class DK1TS_FFBTests : DK1TS_ValidateStep
     public Button toggleBtn;
 
     public Text instructionTxt;
-    public SG_InputSlider[] fingerLevels = new SG_InputSlider[] { };
+    public SC_SensorSlider[] fingerLevels = new SC_SensorSlider[] { };
 
     public bool allowQuickToggles = true;
     public KeyCode quickToggleKey = KeyCode.Space;
@@ -57,7 +57,7 @@ public class DK1TS_FFBTests : DK1TS_ValidateStep
     #region Custom logic methods
     public bool FullyEnabled(int index)
     {
-        return  (this.fingerLevels[index].SlideValue == 100);
+        return  (this.fingerLevels[index].SliderValue == 100);
     }
 
     public bool AllEnabled
@@ -77,7 +77,7 @@ public class DK1TS_FFBTests : DK1TS_ValidateStep
         {
             for(int i=0; i< this.fingerLevels.Length; i++)
             {
-                fingerLevels[i].SlideValue = value ? 100 : 0;
+                fingerLevels[i].SliderValue = value ? 100 : 0;
             }
         }
     }
@@ -99,16 +99,16 @@ public class DK1TS_FFBTests : DK1TS_ValidateStep
 
     public void Toggle(int index)
     {
-        int newVal = (this.fingerLevels[index].SlideValue < 100) ? 100 : 0;
-        this.fingerLevels[index].SlideValue = newVal;
+        int newVal = (this.fingerLevels[index].SliderValue < 100) ? 100 : 0;
+        this.fingerLevels[index].SliderValue = newVal;
     }
 
-    public void CollectAndSendHaptics()
+    public virtual void CollectAndSendHaptics()
     {
         int[] hapticLevels = new int[(int)Finger.Pinky +1];
         for(int i=0; i<this.fingerLevels.Length; i++)
         {
-            hapticLevels[i] = (int)this.fingerLevels[i].SlideValue;
+            hapticLevels[i] = (int)this.fingerLevels[i].SliderValue;
         }
 
         SG_FFBCmd cmd = new SG_FFBCmd(hapticLevels);

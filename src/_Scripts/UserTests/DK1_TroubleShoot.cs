@@ -6,8 +6,6 @@ using SGCore.SG;
 using SGCore.Kinematics;
 using UnityEngine.UI;
 using SGCore.Haptics;
-using SGCore.Calibration;
-using NovaGloveTest.Internal;
 using SGCore.Util;
 
 public class DK1_TroubleShoot : MonoBehaviour
@@ -82,7 +80,7 @@ public class DK1_TroubleShoot : MonoBehaviour
     protected bool GetFromMainScene(ref ZenroZa device)
     {
         SGDevice fromMain = SC_TroubleshootVars.GetTroubleshootingDevice();
-        if(fromMain != null && fromMain.GetDeviceType() == SGCore.DeviceType.ZenroZa)
+        if(fromMain != null && fromMain.GetDeviceType() == SGCore.DeviceType.ZENROZA)
         {
             device = (ZenroZa)fromMain;
             return true;

@@ -78,7 +78,7 @@ public class SC_HG_Calibration : MonoBehaviour
         for (int i = 0; i < gloves.Length; i++) {
             if (gloves[i].IsConnected()) {
                 connectedGloves++;
-                if (gloves[i].GetDeviceType() == SGCore.DeviceType.Nova)
+                if (gloves[i].GetDeviceType() == SGCore.DeviceType.NOVA)
                 { //Nova needs to be calibrated
                     glovesInNeedOfCalibration++;
                 }

@@ -34,7 +34,7 @@ public static class SC_TroubleshootVars
     /// <returns></returns>
     public static bool TroubleshootingAvailable( SGDevice device )
     {
-        return device.GetDeviceType() == DeviceType.NOVA || device.GetDeviceType() == DeviceType.DK1;
+        return device.GetDeviceType() == DeviceType.NOVA || device.GetDeviceType() == DeviceType.ZENROZA;
     }
 
     /// <summary>
@@ -50,7 +50,7 @@ public static class SC_TroubleshootVars
         {
             sceneName = SC_SceneControl.GetSceneName(SC_SceneControl.SCScene.Troubleshoot_Nova);
         }
-        else if (device.GetDeviceType() == DeviceType.DK1)
+        else if (device.GetDeviceType() == DeviceType.ZENROZA)
         {
             sceneName = SC_SceneControl.GetSceneName(SC_SceneControl.SCScene.Troubleshoot_DK1);
         }

@@ -135,6 +135,11 @@ public class SC_ZenroZaCal : MonoBehaviour
     /// <param name="calibrator"></param>
     protected void CheckLinkGlove (SG_TrackedHand hand, ref SingleGloveCalibration calibrator)
     {
+        if (calibrator == null && hand.gloveHardware.IsConnected && hand.gloveHardware.InternalGlove is ZenroZa)
+        {
+            calibrator = new SingleGloveCalibration((ZenroZa)hand.gloveHardware.InternalGlove);
+            SetHandModel(hand, true);
+        }
     }
 
     /// <summary>

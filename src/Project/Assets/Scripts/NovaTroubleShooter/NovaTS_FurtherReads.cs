@@ -35,7 +35,7 @@ public class NovaTS_FurtherReads : NovaTS_ValidateStep
         this.OutputText = string.Empty;
     }
 
-    public override void StartTest(Nova.NovaGlove novaGlove, SG_TrackedHand trackedHand)
+    public override void StartTest(SGCore.Nova.NovaGlove novaGlove, SG_TrackedHand trackedHand)
     {
         base.StartTest(novaGlove, trackedHand);
     }
@@ -66,9 +66,9 @@ public class NovaTS_FurtherReads : NovaTS_ValidateStep
     {
         Debug.Log("Generate Report.");
         // 1) Store info in log file
-        string auxDir = Util.SG_Util.ZenroZaDir + "Logs\\";
+        string auxDir = SG.Util.SG_Util.ZenroZaDir + "Logs\\";
         string auxFile = "TS-" + testGlove.GetDeviceID() + "-" + System.DateTime.Now.ToString("yyyy-MM-dd HH-mm-ss") + ".log";
-        bool saved = Util.FileIO.SaveTxtFile(auxDir, auxFile, troubleShooter.GenerateReport(), false);
+        bool saved = SG.Util.FileIO.SaveTxtFile(auxDir, auxFile, troubleShooter.GenerateReport(), false);
 
         // 2) Tell user which file this contains
         if (saved)

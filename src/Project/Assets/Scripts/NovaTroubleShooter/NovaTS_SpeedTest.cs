@@ -47,7 +47,7 @@ public class NovaTS_SpeedTest : NovaTS_ValidateStep
         return type == SGDevice.ConnectionType.CT_BTLE || type == SGDevice.ConnectionType.CT_SerialPort;
     }
 
-    public override void StartTest(Nova.NovaGlove novaGlove, SG_TrackedHand trackedHand)
+    public override void StartTest(SGCore.Nova.NovaGlove novaGlove, SG_TrackedHand trackedHand)
     {
         base.StartTest(novaGlove, trackedHand);
 
@@ -102,7 +102,7 @@ public class NovaTS_SpeedTest : NovaTS_ValidateStep
                             previous = states[i];
                         }
                         else 
-                        if(states[i].LastTestState < (int)NovaTroubleShooter.state.FinishedSensorTest)
+                        if(states[i].LastTestState < (int)SGDevice.Test_Stage.Comm_Tested)
                         {
                             if(states[i].LastConnectionCode == (int)CT_BTLE.givenUpTimeOut)
                             {

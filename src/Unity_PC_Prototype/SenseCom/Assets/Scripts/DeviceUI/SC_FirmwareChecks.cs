@@ -33,7 +33,7 @@ public class SC_FirmwareChecks
             case DeviceType.NOVA:
                 fwMain = 1;
                 fwSub = 5;
-                break;
+                return true;
         }
         fwMain = 0;
         fwSub = 0;
