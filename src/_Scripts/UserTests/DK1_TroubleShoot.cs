@@ -191,7 +191,7 @@ public class DK1_TroubleShoot : MonoBehaviour
 
     public void PreviousTest()
     {
-        if ((int)this.currentStep >= (int)DK1TS_Step.InitialInstr)
+        if ((int)this.currentStep > (int)DK1TS_Step.InitialInstr)
         {
             GoTo((DK1TS_Step)((int)this.currentStep - 1));
         }
