@@ -269,6 +269,7 @@ public static class Scenes
         panel.connectionImage = Img("Connection", obj);
         panel.firmwareImage = Img("FirmwareWarning", obj);
         panel.batteryImage = Img("Battery", obj);
+        panel.batteryImage.gameObject.SetActive(false);
         panel.deviceText = Label("Name", obj, string.Empty);
         panel.mainPanel = main;
         panel.hoverArea = obj.AddComponent<SG_HoverAble>();
