@@ -28,6 +28,10 @@ public static class Scenes
         SC_MainLogic main = senseCom.AddComponent<SC_MainLogic>();
         SC_MainMenu menu = senseCom.AddComponent<SC_MainMenu>();
         SC_Reconnect_Devices rescan = senseCom.AddComponent<SC_Reconnect_Devices>();
+        senseCom.AddComponent<SC_SceneControl>();
+        senseCom.AddComponent<SC_Logging>();
+        senseCom.AddComponent<SC_Util>();
+        senseCom.AddComponent<SC_ColorCodes>();
 
         setup.shutdownOverlay = Label("ShutdownOverlay", null, "Shutting down SenseCom...").gameObject;
 

@@ -51,7 +51,6 @@ namespace SGCore
 
         public enum Exit_Code
         {
-            None = 0,
             BT_Pairing_Error = 13
         }
 

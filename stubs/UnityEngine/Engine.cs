@@ -361,7 +361,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
     }
 
     public static class SceneManager
@@ -379,7 +378,7 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene()
         {
-            return new Scene() { name = Player.ActiveScene, buildIndex = Player.BuildIndex(Player.ActiveScene) };
+            return new Scene() { name = Player.ActiveScene };
         }
     }
 }

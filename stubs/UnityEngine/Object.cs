@@ -317,7 +317,7 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled
+        internal bool isActiveAndEnabled
         {
             get { return enabledValue && gameObject.activeInHierarchy; }
         }

@@ -47,11 +47,6 @@ namespace UnityEngine
             return buildIndex >= 0 && buildIndex < buildScenes.Length ? Path.GetFileNameWithoutExtension(buildScenes[buildIndex]) : string.Empty;
         }
 
-        internal static int BuildIndex(string sceneName)
-        {
-            return Array.FindIndex(buildScenes, path => Path.GetFileNameWithoutExtension(path) == sceneName);
-        }
-
         internal static void Register(GameObject obj)
         {
             live.Add(obj);
