@@ -34,9 +34,9 @@ public static class Host
 
     public static void Execute(string line)
     {
-        string[] parts = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+        string[] parts = line.Split('#')[0].Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
         string arg = parts.Length > 1 ? parts[1].Trim() : string.Empty;
-        if (parts.Length == 0 || line.StartsWith("#"))
+        if (parts.Length == 0)
         {
             return;
         }

@@ -23,7 +23,7 @@ public class SC_Images
     public static bool GetUIImages(SGDevice device, out Sprite disconnected, out Sprite connected)
     {
         string type = device.GetDeviceType() == DeviceType.ZENROZA ? "DK1" : device.GetDeviceType() == DeviceType.NOVA ? "Nova" : string.Empty;
-        string hand = device is HapticGlove && ((HapticGlove)device).IsRight() ? "_Right" : "_Left";
+        string hand = SC_MainLogic.GetHandSide(device) == SC_MainLogic.HandSide.RightHand ? "_Right" : "_Left";
         disconnected = type.Length > 0 ? GetIcon("Icons/Devices/" + type + hand + "_Disconnected") : null;
         connected = type.Length > 0 ? GetIcon("Icons/Devices/" + type + hand + "_Connected") : null;
         return disconnected != null && connected != null;
