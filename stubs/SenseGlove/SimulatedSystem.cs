@@ -83,10 +83,9 @@ namespace SGCore
             }
             foreach (SGDevice device in Devices)
             {
-                if (!seen.Contains(device) && device.connected)
+                if (!seen.Contains(device))
                 {
-                    device.connected = false;
-                    messages += device.address + ": lost connection with " + device.id + "\r\n";
+                    SetConnected(device, false);
                 }
             }
         }
@@ -119,7 +118,6 @@ namespace SGCore
                 device.type = type;
                 Devices.Add(device);
             }
-            bool wasConnected = device.connected;
 
             device.hardware = f[8];
             device.firmware = main;
@@ -134,12 +132,18 @@ namespace SGCore
             device.imu = new Quat(q[0], q[1], q[2], q[3]);
             device.address = status.Address;
             device.connection = status.ConnectionType;
-            device.connected = status.IsConnected;
-            if (device.connected != wasConnected)
-            {
-                messages += device.address + ": " + (device.connected ? "connected to " : "lost connection with ") + device.id + "\r\n";
-            }
+            SetConnected(device, status.IsConnected);
             return device;
+        }
+
+        /// <summary> A change of connection is a message of the connection library. </summary>
+        private static void SetConnected(SGDevice device, bool connected)
+        {
+            if (device.connected != connected)
+            {
+                device.connected = connected;
+                messages += device.address + ": " + (connected ? "connected to " : "lost connection with ") + device.id + "\r\n";
+            }
         }
 
         private static bool Bool(string text)
