@@ -20,8 +20,7 @@ public static class Scenes
 
     private static void BuildBase()
     {
-        GameObject senseCom = Obj("SenseCom", null);
-        SC_ConnectionSetup setup = senseCom.AddComponent<SC_ConnectionSetup>();
+        GameObject senseCom = ConnectionSetup("SenseCom");
         senseCom.AddComponent<SC_Debugger>();
         senseCom.AddComponent<SC_ResolutionManager>();
         SC_HG_Calibration calibration = senseCom.AddComponent<SC_HG_Calibration>(); // counts the Novas before the panels report them
@@ -32,8 +31,6 @@ public static class Scenes
         senseCom.AddComponent<SC_Logging>();
         senseCom.AddComponent<SC_Util>();
         senseCom.AddComponent<SC_ColorCodes>();
-
-        setup.shutdownOverlay = Label("ShutdownOverlay", null, "Shutting down SenseCom...").gameObject;
 
         main.devicesGroup = Obj("Devices", null).AddComponent<Canvas>();
         main.leftHandPlaceHolder = Panel("LeftHand", main.devicesGroup.gameObject, main);
@@ -98,7 +95,7 @@ public static class Scenes
 
     private static void BuildCalibration()
     {
-        GameObject root = Obj("Calibration", null);
+        GameObject root = ConnectionSetup("Calibration");
         SC_HapitcGloveCalibration scene = root.AddComponent<SC_HapitcGloveCalibration>();
         SC_ZenroZaCal cal = root.AddComponent<SC_ZenroZaCal>();
         cal.leftHand = Hand("LeftHand");
@@ -115,7 +112,7 @@ public static class Scenes
 
     private static void BuildTroubleshoot()
     {
-        GameObject root = Obj("Troubleshoot", null);
+        GameObject root = ConnectionSetup("Troubleshoot");
         SC_ConnTroubleshoot diagnosis = root.AddComponent<SC_ConnTroubleshoot>();
         diagnosis.instrText = Label("Diagnosis", null, string.Empty);
         diagnosis.devicesText = Label("Connections", null, string.Empty);
@@ -134,7 +131,7 @@ public static class Scenes
 
     private static void BuildNovaTroubleshoot()
     {
-        GameObject root = Obj("NovaTroubleshoot", null);
+        GameObject root = ConnectionSetup("NovaTroubleshoot");
         Nova_TroubleShoot ts = root.AddComponent<Nova_TroubleShoot>();
         ts.titleText = Label("Title", null, string.Empty);
         ts.prevBtn = Btn("Previous", null, "Previous");
@@ -162,7 +159,7 @@ public static class Scenes
 
     private static void BuildDK1Troubleshoot()
     {
-        GameObject root = Obj("DK1Troubleshoot", null);
+        GameObject root = ConnectionSetup("DK1Troubleshoot");
         DK1_TroubleShoot ts = root.AddComponent<DK1_TroubleShoot>();
         ts.titleText = Label("Title", null, string.Empty);
         ts.debugText = Label("Debug", null, string.Empty);
@@ -227,6 +224,14 @@ public static class Scenes
             obj.transform.SetParent(parent.transform);
         }
         return obj;
+    }
+
+    /// <summary> The scene's root with the SC_ConnectionSetup that starts and quits SenseCom, and its shutdown overlay. </summary>
+    private static GameObject ConnectionSetup(string name)
+    {
+        GameObject root = Obj(name, null);
+        root.AddComponent<SC_ConnectionSetup>().shutdownOverlay = Label("ShutdownOverlay", null, "Shutting down SenseCom...").gameObject;
+        return root;
     }
 
     private static Text Label(string name, GameObject parent, string text)
