@@ -151,7 +151,7 @@ public static class Host
         {
             line += " [color " + renderer.material.color + "]";
         }
-        Vector2 at = obj.transform.anchoredPosition;
+        Vector2 at = (obj.transform as RectTransform).anchoredPosition;
         if (at.x != 0 || at.y != 0)
         {
             line += " at " + at;

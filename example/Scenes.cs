@@ -38,7 +38,7 @@ public static class Scenes
         main.rightHandPlaceHolder = Panel("RightHand", main.devicesGroup.gameObject, main);
         main.rightHandPlaceHolder.DeviceText = "Connect a right-hand glove";
         main.panelTemplate = Panel("PanelTemplate", null, main).gameObject;
-        main.panelTemplate.transform.sizeDelta = new Vector2(256, 200);
+        (main.panelTemplate.transform as RectTransform).sizeDelta = new Vector2(256, 200);
         main.panelTemplate.SetActive(false);
 
         main.warningPopup = Obj("Warning", null).AddComponent<SC_TextPopup>();
@@ -47,7 +47,7 @@ public static class Scenes
         main.tooltipPanel = main.tooltipText.transform as RectTransform;
 
         GameObject rightClick = Obj("RightClickMenu", null);
-        main.rightClickMenu = rightClick.transform;
+        main.rightClickMenu = rightClick.transform as RectTransform;
         main.dismissalZone = Obj("DismissZone", null).AddComponent<SC_ClickableArea>();
         main.detailBtn = Btn("Details", rightClick, "Details");
         main.calibrateBtn = Btn("Calibrate", rightClick, "Calibrate");
@@ -69,7 +69,7 @@ public static class Scenes
 
         menu.menuButton = Btn("MenuButton", null, "Menu");
         GameObject menuPanel = Obj("MainMenu", null);
-        menuPanel.transform.sizeDelta = new Vector2(200, 250);
+        (menuPanel.transform as RectTransform).sizeDelta = new Vector2(200, 250);
         menu.mainMenuExp = menuPanel.AddComponent<SC_MovePanel>();
         menu.settingsButton = Btn("Settings", menuPanel, "Settings");
         menu.settingsHL = Obj("SettingsHL", menuPanel);
@@ -81,7 +81,7 @@ public static class Scenes
         menu.mmDismiss = Obj("MenuDismiss", null).AddComponent<SC_ClickableArea>();
 
         GameObject settings = Obj("SettingsPanel", null);
-        settings.transform.sizeDelta = new Vector2(200, 250);
+        (settings.transform as RectTransform).sizeDelta = new Vector2(200, 250);
         menu.settingsPanel = settings.AddComponent<SC_SettingsMenu>();
         Label("AutoCalibrateLabel", settings, "Calibrate a Nova when it connects");
         menu.settingsPanel.toggle_NovaAutoCal = Obj("AutoCalToggle", settings).AddComponent<SC_UIToggle>();

@@ -120,6 +120,7 @@ public class SC_MovePanel : MonoBehaviour
                 {
                     newPos.x = this.openX;
                     moving = false;
+                    this.FullyOpened();
                 }
             }
             else
@@ -128,6 +129,7 @@ public class SC_MovePanel : MonoBehaviour
                 {
                     newPos.x = this.closedX;
                     moving = false;
+                    this.FullyClosed();
                 }
             }
             rect.anchoredPosition = newPos;

@@ -118,7 +118,7 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfValue = true;
 
-        public RectTransform transform { get; private set; }
+        public Transform transform { get; private set; }
 
         public GameObject(string name)
         {

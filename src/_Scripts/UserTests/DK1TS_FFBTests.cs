@@ -106,7 +106,7 @@ public class DK1TS_FFBTests : DK1TS_ValidateStep
     public virtual void CollectAndSendHaptics()
     {
         int[] hapticLevels = new int[(int)Finger.Pinky +1];
-        for(int i=0; i<this.fingerLevels.Length; i++)
+        for(int i=0; i<this.fingerLevels.Length && i<hapticLevels.Length; i++)
         {
             hapticLevels[i] = (int)this.fingerLevels[i].SliderValue;
         }

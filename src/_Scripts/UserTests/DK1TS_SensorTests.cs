@@ -27,8 +27,8 @@ public class DK1TS_SensorTests : DK1TS_ValidateStep
         public static float[] ExtractData(Vector3[] vectors)
         {
             return new float[] {
-                    vectors.Length > 0 ? vectors[0].z : 0, //ThumbFlex
-                    vectors.Length > 0 ? vectors[0].y : 0, //ThumbAbd
+                    vectors.Length > 0 ? vectors[0].z : 0, //ThumbAbd
+                    vectors.Length > 0 ? vectors[0].y : 0, //ThumbFlex
                     vectors.Length > 1 ? vectors[1].y : 0, //IndexFlex
                     vectors.Length > 2 ? vectors[2].y : 0,  //MiddleFlex
                     vectors.Length > 3 ? vectors[3].y : 0,  //RingFlex

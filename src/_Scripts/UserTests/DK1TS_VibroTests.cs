@@ -21,7 +21,7 @@ public class DK1TS_VibroTests : DK1TS_FFBTests
     public override void CollectAndSendHaptics()
     {
         int[] hapticLevels = new int[(int)Finger.Pinky + 1];
-        for (int i = 0; i < this.fingerLevels.Length; i++)
+        for (int i = 0; i < this.fingerLevels.Length && i < hapticLevels.Length; i++)
         {
             hapticLevels[i] = (int)this.fingerLevels[i].SliderValue;
         }

@@ -96,7 +96,7 @@ public class SC_ZenroZaCal : MonoBehaviour
                     rightHandInstr.text = rightCalibration.GetStatus();
                 }
                 //Check if finished.
-                if (rightCalibration.CalibrationFinished())
+                if ((leftCalibration == null || leftCalibration.CalibrationFinished()) && (rightCalibration == null || rightCalibration.CalibrationFinished()))
                 {
                     FinishCalibration();
                 }
@@ -155,6 +155,10 @@ public class SC_ZenroZaCal : MonoBehaviour
         this.rightHandInstr.text = string.Empty;
 
 
+        if (leftCalibration != null)
+        {
+            ApplyCalibration(leftCalibration.GetPoses(), ref leftCalibration.handProfile);
+        }
         if (rightCalibration != null)
         {
             ApplyCalibration(rightCalibration.GetPoses(), ref rightCalibration.handProfile);
@@ -401,7 +405,7 @@ public class SC_ZenroZaCal : MonoBehaviour
         /// <summary> If the pinch proves too hard, you have to be easierPinch off. | NOT USED YET </summary>
         protected static float easierPinch = 5;
         /// <summary> Moment in time we start tracking this calibration pose | LEAVE AT 0 FOR NOW</summary>
-        protected static float overrideTimer = 0.0f;
+        protected float overrideTimer = 0.0f;
 
         /// <summary>
         /// Constructor for a pose where the hand has to be stable.

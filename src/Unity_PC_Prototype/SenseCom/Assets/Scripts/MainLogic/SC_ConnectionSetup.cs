@@ -165,7 +165,7 @@ public class SC_ConnectionSetup : MonoBehaviour
             {
                 if (internalMessages[i][internalMessages[i].Length - 1] == '\n')
                 {
-                    SC_Logging.Log(internalMessages[i].Substring(0, internalMessages[i].Length - 2));
+                    SC_Logging.Log(internalMessages[i].Substring(0, internalMessages[i].Length - (internalMessages[i].EndsWith("\r\n") ? 2 : 1)));
                 }
                 else
                 {
