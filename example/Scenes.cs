@@ -96,7 +96,7 @@ public static class Scenes
     private static void BuildCalibration()
     {
         GameObject root = ConnectionSetup("Calibration");
-        SC_HapitcGloveCalibration scene = root.AddComponent<SC_HapitcGloveCalibration>();
+        SC_HapticGloveCalibration scene = root.AddComponent<SC_HapticGloveCalibration>();
         SC_ZenroZaCal cal = root.AddComponent<SC_ZenroZaCal>();
         cal.leftHand = Hand("LeftHand");
         cal.rightHand = Hand("RightHand");

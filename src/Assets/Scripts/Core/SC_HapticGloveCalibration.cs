@@ -11,7 +11,7 @@ using UnityEngine.SceneManagement;
  * 
  */
 
-public class SC_HapitcGloveCalibration : MonoBehaviour
+public class SC_HapticGloveCalibration : MonoBehaviour
 {
     public void ReturnToMain() {
         SceneManager.LoadScene((int)SC_SceneControl.SCScene.MainMenu); //replaces the currently loaded scene.
