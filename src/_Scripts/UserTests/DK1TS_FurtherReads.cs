@@ -48,9 +48,9 @@ public class DK1TS_FurtherReads : DK1TS_ValidateStep
         OutputText = string.Empty;
     }
 
-    public override void StartTest(ZenroZa novaGlove, SG.SG_TrackedHand trackedHand)
+    public override void StartTest(ZenroZa zenroZa, SG.SG_TrackedHand trackedHand)
     {
-        base.StartTest(novaGlove, trackedHand);
+        base.StartTest(zenroZa, trackedHand);
 
     }
 

@@ -24,7 +24,7 @@ public class DK1_TroubleShoot : MonoBehaviour
     protected ZenroZa troubleshootGlove;
 
     protected static float hardwareCheckTime = 1f;
-    protected float timer_checkForNova = 0;
+    protected float timer_checkForGlove = 0;
 
     public Text titleText;
     public Text debugText;
@@ -138,8 +138,8 @@ public class DK1_TroubleShoot : MonoBehaviour
     {
         if(this.currentStep != DK1TS_Step.AwaitingInstr)
         {
-            string subTile = modules[(int)currentStep].GetSubTitleText();
-            this.Title = this.troubleshootGlove.GetDeviceID() + (subTile.Length > 0 ? ": " + subTile : string.Empty);
+            string subTitle = modules[(int)currentStep].GetSubTitleText();
+            this.Title = this.troubleshootGlove.GetDeviceID() + (subTitle.Length > 0 ? ": " + subTitle : string.Empty);
         }
         else
         {
@@ -249,7 +249,7 @@ public class DK1_TroubleShoot : MonoBehaviour
         else
         {
             Debug.LogWarning("No Troubleshooting glove available in memory. We'll have to try to connect to the first one we can find, then...");
-            this.timer_checkForNova = DK1_TroubleShoot.hardwareCheckTime;
+            this.timer_checkForGlove = DK1_TroubleShoot.hardwareCheckTime;
         }
 
         prevBtn.onClick.AddListener(PreviousTest);
@@ -261,12 +261,12 @@ public class DK1_TroubleShoot : MonoBehaviour
     {
         if (this.troubleshootGlove == null)
         {
-            if (timer_checkForNova <= hardwareCheckTime)
+            if (timer_checkForGlove <= hardwareCheckTime)
             {
-                timer_checkForNova += Time.deltaTime;
-                if (timer_checkForNova >= hardwareCheckTime)
+                timer_checkForGlove += Time.deltaTime;
+                if (timer_checkForGlove >= hardwareCheckTime)
                 {
-                    timer_checkForNova = 0.0f;
+                    timer_checkForGlove = 0.0f;
                     CheckForGlove(ref troubleshootGlove);
                     if (troubleshootGlove != null)
                     {

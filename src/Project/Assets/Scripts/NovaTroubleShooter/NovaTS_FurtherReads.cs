@@ -66,18 +66,18 @@ public class NovaTS_FurtherReads : NovaTS_ValidateStep
     {
         Debug.Log("Generate Report.");
         // 1) Store info in log file
-        string auxDir = SG.Util.SG_Util.ZenroZaDir + "Logs\\";
-        string auxFile = "TS-" + testGlove.GetDeviceID() + "-" + System.DateTime.Now.ToString("yyyy-MM-dd HH-mm-ss") + ".log";
-        bool saved = SG.Util.FileIO.SaveTxtFile(auxDir, auxFile, troubleShooter.GenerateReport(), false);
+        string dir = SG.Util.SG_Util.ZenroZaDir + "Logs\\";
+        string filename = "TS-" + testGlove.GetDeviceID() + "-" + System.DateTime.Now.ToString("yyyy-MM-dd HH-mm-ss") + ".log";
+        bool saved = SG.Util.FileIO.SaveTxtFile(dir, filename, troubleShooter.GenerateReport(), false);
 
         // 2) Tell user which file this contains
         if (saved)
         {
-            this.OutputText = "Log saved as " + auxFile + " saved in " + auxDir;
+            this.OutputText = "Log saved as " + filename + " saved in " + dir;
 
             // 3) Open Logs folder
             Debug.Log("Showing file!");
-            SC_Util.ShowFile(auxDir + auxFile);
+            SC_Util.ShowFile(dir + filename);
         }
         else
         {
