@@ -87,7 +87,7 @@ public class SC_MainMenu : MonoBehaviour
     /// </summary>
     protected void SetupMM()
     {
-        ((MonoBehaviour)mainMenuExp).gameObject.SetActive(true); // forcefully open main menu
+        mainMenuExp.gameObject.SetActive(true); // forcefully open main menu
         menuButton.onClick.AddListener(ToggleMainMenu);
         mainMenuExp.Setup();
 

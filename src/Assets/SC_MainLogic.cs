@@ -290,9 +290,7 @@ public class SC_MainLogic : MonoBehaviour
                     //assemble content
                     if (tooltipText != null)
                     {
-                        string newString = string.Empty;
-                        newString = "Device firmware is out of date, but is still compatible with all API's";
-                        tooltipText.text = newString;
+                        tooltipText.text = "Device firmware is out of date, but is still compatible with all API's";
                     }
 
                     Rect rt = RectTransformToScreenSpace(fromPanel.PanelTransform);
@@ -517,7 +515,7 @@ public class SC_MainLogic : MonoBehaviour
             SortDevicePanels();
 
             int newamount = displayedPanels.Count;
-            int pairs = Mathf.CeilToInt((float)newamount / 2f);
+            int pairs = Mathf.CeilToInt(newamount / 2f);
 
             int newHeight = SC_MainLogic.defaultHeight + (pairs - 1) * SC_MainLogic.glovePairStep;
             SC_ResolutionManager.SetScreenResolution(SC_MainLogic.defaultWidth, newHeight); // make it a bit bigger.
@@ -532,7 +530,7 @@ public class SC_MainLogic : MonoBehaviour
             }
             else
             {
-                warningPopup.Text = SC_ConnTroubleshoot.GetMessage(noGloveError); ;
+                warningPopup.Text = SC_ConnTroubleshoot.GetMessage(noGloveError);
                 warningPopup.Showing = true; 
             }
 

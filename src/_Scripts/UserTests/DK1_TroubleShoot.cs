@@ -175,7 +175,7 @@ public class DK1_TroubleShoot : MonoBehaviour
                 modules[i].Setup();
                 modules[i].enabled = true;
                 modules[i].enabled = false;
-                modules[i].SetAssets(i == (int)DK1TS_Step.AwaitingInstr ? true : false);
+                modules[i].SetAssets(i == (int)DK1TS_Step.AwaitingInstr);
                 modules[i].troubleShooter = this;
             }
         }

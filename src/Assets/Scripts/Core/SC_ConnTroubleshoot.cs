@@ -116,14 +116,14 @@ public class SC_ConnTroubleshoot : MonoBehaviour
 
     private void OnEnable()
     {
-        if (backBtn != null) { backBtn.onClick.AddListener(new UnityEngine.Events.UnityAction(BackBtnClicked)); }
-        if (retryBtn != null) { retryBtn.onClick.AddListener(new UnityEngine.Events.UnityAction(RetryButtonClicked)); }
+        if (backBtn != null) { backBtn.onClick.AddListener(BackBtnClicked); }
+        if (retryBtn != null) { retryBtn.onClick.AddListener(RetryButtonClicked); }
     }
 
     void OnDisable()
     {
-        if (backBtn != null) { backBtn.onClick.RemoveListener(new UnityEngine.Events.UnityAction(BackBtnClicked)); }
-        if (retryBtn != null) { retryBtn.onClick.RemoveListener(new UnityEngine.Events.UnityAction(RetryButtonClicked)); }
+        if (backBtn != null) { backBtn.onClick.RemoveListener(BackBtnClicked); }
+        if (retryBtn != null) { retryBtn.onClick.RemoveListener(RetryButtonClicked); }
     }
 
     // Start is called before the first frame update

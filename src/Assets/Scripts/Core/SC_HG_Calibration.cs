@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 
@@ -113,13 +112,13 @@ public class SC_HG_Calibration : MonoBehaviour
 
     private void OnEnable()
     {
-        mainLogic.DeviceStatusChanged.AddListener(new UnityAction(UpdateCalLogic));
-        calibrationButton.onClick.AddListener(new UnityAction(ManualCalibration));
+        mainLogic.DeviceStatusChanged.AddListener(UpdateCalLogic);
+        calibrationButton.onClick.AddListener(ManualCalibration);
     }
     void OnDisable()
     {
-        mainLogic.DeviceStatusChanged.RemoveListener(new UnityAction(UpdateCalLogic));
-        calibrationButton.onClick.RemoveListener(new UnityAction(ManualCalibration));
+        mainLogic.DeviceStatusChanged.RemoveListener(UpdateCalLogic);
+        calibrationButton.onClick.RemoveListener(ManualCalibration);
     }
 
     // Use this for setting initial situation
