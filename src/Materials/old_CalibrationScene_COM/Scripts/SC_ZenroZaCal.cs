@@ -223,9 +223,9 @@ public class SC_ZenroZaCal : MonoBehaviour
     /// <returns></returns>
     public static bool ApplyCalibration(SG_GlovePose[] poses, ref SG_HandProfile profile)
     {
-        if (poses[0] != null && poses[1] != null && poses[2] != null)
+        if (poses[(int)SGCalPoses.ThumbsUp] != null && poses[(int)SGCalPoses.HandOpen] != null && poses[(int)SGCalPoses.HandClose] != null)
         {
-            profile.InterpolationSet = GenerateInterpolations(profile.IsRight, poses[1], poses[2], poses[0]);
+            profile.InterpolationSet = GenerateInterpolations(profile.IsRight, poses[(int)SGCalPoses.HandOpen], poses[(int)SGCalPoses.HandClose], poses[(int)SGCalPoses.ThumbsUp]);
             return true;
         }
         return false;
@@ -258,7 +258,7 @@ public class SC_ZenroZaCal : MonoBehaviour
             handProfile = SG_HandProfile.Default(zenroZa.IsRight());
             currentPose = 0;
 
-            poses = new CalibrationPose[6];
+            poses = new CalibrationPose[(int)SGCalPoses.All];
 
             float minF = (float)(-20 * System.Math.PI / 180.0);
             float maxF = (float)(20 * System.Math.PI / 180.0);
@@ -269,13 +269,13 @@ public class SC_ZenroZaCal : MonoBehaviour
 
             float maxAngle = Mathf.Deg2Rad * 135;
 
-            poses[1] = new CalibrationPose(new bool[] { false, true, true, true, true }, 1, new float[] { -10, minF, minF, minF, minF }, new float[] { 10, maxF, maxF, maxF, maxF }, true, 2.5f); //Hand open
-            poses[2] = new CalibrationPose(new bool[] { true, true, true, true, true }, 1, new float[] { maxAngle, closedT, closedT, closedT, closedT }, null, true, 2.5f); //Hand closed
-            poses[0] = new CalibrationPose(new bool[] { true, true, true, true, true }, 1f, new float[] { -10, closedT, closedT, closedT, closedT }, new float[] { minT, 10, 10, 10, 10 }, true, 2.5f); //Thumbs up
+            poses[(int)SGCalPoses.HandOpen] = new CalibrationPose(new bool[] { false, true, true, true, true }, 1, new float[] { -10, minF, minF, minF, minF }, new float[] { 10, maxF, maxF, maxF, maxF }, true, 2.5f); //Hand open
+            poses[(int)SGCalPoses.HandClose] = new CalibrationPose(new bool[] { true, true, true, true, true }, 1, new float[] { maxAngle, closedT, closedT, closedT, closedT }, null, true, 2.5f); //Hand closed
+            poses[(int)SGCalPoses.ThumbsUp] = new CalibrationPose(new bool[] { true, true, true, true, true }, 1f, new float[] { -10, closedT, closedT, closedT, closedT }, new float[] { minT, 10, 10, 10, 10 }, true, 2.5f); //Thumbs up
 
-            poses[3] = new CalibrationPose(1, Finger.Index, 35, true, 2.5f);
-            poses[4] = new CalibrationPose(1, Finger.Middle, 35, true, 2.5f);
-            poses[5] = new CalibrationPose(1, Finger.Ring, 37.5f, true, 2.5f);
+            poses[(int)SGCalPoses.ThumbIndex] = new CalibrationPose(1, Finger.Index, 35, true, 2.5f);
+            poses[(int)SGCalPoses.ThumbMiddle] = new CalibrationPose(1, Finger.Middle, 35, true, 2.5f);
+            poses[(int)SGCalPoses.ThumbRing] = new CalibrationPose(1, Finger.Ring, 37.5f, true, 2.5f);
         }
 
         /// <summary>
@@ -297,7 +297,7 @@ public class SC_ZenroZaCal : MonoBehaviour
         /// </summary>
         public void UpdateCalibration(float dT)
         {
-            if (currentPose < 6)
+            if (currentPose < (int)SGCalPoses.All)
             {
                 if (poses[currentPose] == null)
                 {
@@ -343,7 +343,7 @@ public class SC_ZenroZaCal : MonoBehaviour
         /// <returns></returns>
         public bool CalibrationFinished()
         {
-            return currentPose >= 6;
+            return currentPose >= (int)SGCalPoses.All;
         }
     }
 

@@ -7,8 +7,8 @@ using UnityEngine.Events;
 public class SC_ResolutionManager : MonoBehaviour
 {
 
-    public int desiredWidth = 512;
-    public int desiredheight = 250;
+    public int desiredWidth = defaultWidth;
+    public int desiredheight = defaultHeight;
 
     public const int defaultWidth = 512;
     public const int defaultHeight = 250;

@@ -135,7 +135,7 @@ public class SC_DevicePanel : MonoBehaviour
         else
         {
             float batteryLevel;
-            if (device.HasBattery() && device.GetBatteryLevel(out batteryLevel) && batteryLevel < 0.2f)
+            if (device.HasBattery() && device.GetBatteryLevel(out batteryLevel) && batteryLevel < SC_MainLogic.LowbatteryThreshold)
             {
                 return 2;
             }
