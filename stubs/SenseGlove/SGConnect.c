@@ -1,6 +1,6 @@
 /* Stand-in for the glove vendor's native SGConnect library (not its code): the three entry points that
  * SenseCom's ISGConnect imports. The "ports" are the addresses of the simulated glove system file that
- * the environment variable SGCORE_SYSTEM names (see DESIGN.md); no file means no ports. */
+ * the environment variable SGCORE_SYSTEM names (format at the top of SimulatedSystem.cs); no file means no ports. */
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
